@@ -50,12 +50,9 @@ namespace Plugin.App.Extensions
 						{
 							IKitchenOrderProductItem productItem => productItem.Modifiers,
 							IKitchenOrderCompoundItem compoundItem =>
-								compoundItem.CommonModifiers?.SelectMany(
-									сommonModifier =>
-										compoundItem.PrimaryComponent?.Modifiers ?? new List<IKitchenOrderModifierItem>())
-								.SelectMany(
-									сommonModifier =>
-										compoundItem.SecondaryComponent?.Modifiers ?? new List<IKitchenOrderModifierItem>()),
+								(compoundItem.CommonModifiers ?? new List<IKitchenOrderModifierItem>())
+								.Concat(compoundItem.PrimaryComponent?.Modifiers ?? new List<IKitchenOrderModifierItem>())
+								.Concat(compoundItem.SecondaryComponent?.Modifiers ?? new List<IKitchenOrderModifierItem>()),
 							_ => throw new NotSupportedException()
 						})
 				.Where(item => !item.Deleted)
