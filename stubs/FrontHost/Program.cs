@@ -26,7 +26,7 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         }
         else if (words.Length > 1)
         {
-            var order = host.CreateOrder(words[0], words[1], words.Length > 2 ? words[2] : string.Empty);
+            var order = host.CreateOrder(words[0], words[1], words.Length > 2 ? words[2] : null);
             Console.WriteLine($"Order {order.Number} created.");
         }
         else if (words[0].Length > 0)

@@ -59,11 +59,13 @@ namespace Plugin.Tests
             {
                 var example = host.CreateOrder("hall", "soup", "%_example_script");
                 var unknown = host.CreateOrder("hall", "soup", "unknown");
+                var noComment = host.CreateOrder("hall", "soup", null);
                 var delivery = host.CreateOrder("pickup", "tea", "  %_EXAMPLE_Script ");
                 // Only Created starts a script: a change of the same order starts none.
                 host.OrderChanged.OnNext(new EntityChangedEventArgs<IOrder>(EntityEventType.Updated, example));
 
                 Hosts.WaitFor(host, $"{unknown.Id}. Тестовый сценарий не обнаружен для команды: \"unknown\"", 25);
+                Hosts.WaitFor(host, $"{noComment.Id}. Тестовый сценарий не обнаружен для команды: \"\"", 5);
                 Hosts.WaitFor(host, $"Заказ доставки {delivery.Number}:{delivery.Id}. Запущен тестовый сценарий для примера.", 5);
                 Hosts.WaitFor(host, $"{example.Id}. Запущен", 5);
                 System.Threading.Thread.Sleep(1000);

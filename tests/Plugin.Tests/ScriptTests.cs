@@ -1,5 +1,7 @@
 using FrontHost;
+using Plugin.App.Services;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Organization;
 using System.Linq;
 using Xunit;
 
@@ -58,6 +60,23 @@ namespace Plugin.Tests
             Assert.Null(order.Courier);
             Assert.Equal("Closed", order.State);
             Assert.Equal(string.Empty, order.Comment);
+        }
+
+        [Fact]
+        public void Sending_AfterACourierIsFound_IsNotLeftWithTheEarlierMiss()
+        {
+            var host = Hosts.New();
+            var courier = (User)host.GetUsers(false).Single(user => user.Type == UserType.COURIER);
+            courier.Type = UserType.EMPLOYEE;
+            var credentials = host.AuthenticateByPin(new GeneralConstantsService().IikoUserPin);
+            var service = new OrderStatusService(Hosts.Logger(host), credentials, Hosts.Cache());
+            var first = (DeliveryOrder)host.CreateOrder("courier", "soup", null);
+            var second = (DeliveryOrder)host.CreateOrder("courier", "soup", null);
+
+            Assert.False(service.TrySetSendingStatus(first, host));
+            courier.Type = UserType.COURIER;
+            Assert.True(service.TrySetSendingStatus(second, host));
+            Assert.Equal("Sent", second.State);
         }
     }
 }

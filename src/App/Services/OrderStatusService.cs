@@ -77,10 +77,10 @@ namespace Plugin.App.Services
                 operationService.PrepareDeliveryForSending(order, _credentials, false);
 
                 // The courier is cached under one fixed key for the cache's lifetime, so every
-                // later delivery reuses the first courier found. Finding one also assigns that
-                // courier to this order.
-                var courier = _appCache.GetOrAdd("DefaultCourier", () => FindDeliveryCourier(order, operationService))
-                    ?? throw new Exception("Для отправки доставки не был найден курьер.");
+                // later delivery reuses the first courier found; when none is found, the throw
+                // leaves nothing cached. Finding one also assigns that courier to this order.
+                var courier = _appCache.GetOrAdd("DefaultCourier", () => FindDeliveryCourier(order, operationService)
+                    ?? throw new Exception("Для отправки доставки не был найден курьер."));
 
                 order = order.GetCurrentVersion(operationService);
 

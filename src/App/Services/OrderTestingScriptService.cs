@@ -53,8 +53,8 @@ namespace Plugin.App.Services
             // Fetches the current version by id so the comment and type reflect the latest state.
             order = _operationService.GetOrderById(order.Id);
             
-            // Throws if the comment is null; ToLower uses the current culture.
-            var commentTrimToLower = order.Comment.Trim().ToLower();
+            // An order without a comment counts as an empty one; ToLower uses the current culture.
+            var commentTrimToLower = order.Comment?.Trim().ToLower() ?? string.Empty;
 
             if (order is IDeliveryOrder deliveryOrder)
             {
