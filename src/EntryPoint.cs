@@ -35,7 +35,7 @@ namespace Plugin
         {
             try
             {
-                var log = Assembly.GetExecutingAssembly();
+                var assembly = Assembly.GetExecutingAssembly();
                 _subscription = new CompositeDisposable();
 
                 _frontPlugin = new FrontPlugin();
@@ -45,13 +45,13 @@ namespace Plugin
                 _container = new ContainerBuilder()
                     .AddIiko()
                     .AddLogger(() => new LoggerConfiguration(), _frontPlugin.GetTags)
-                    .AddAndRegisterWorkers(log, _subscription)
-                    .AddAndRegisterHandlers(log, _subscription)
+                    .AddAndRegisterWorkers(assembly, _subscription)
+                    .AddAndRegisterHandlers(assembly, _subscription)
                     .AddGeneralConstantsService<GeneralConstantsService>()
-                    .AddAndRegisterPaymentProcessors(log, _subscription)
-                    .AddAndRegisterChequeTaskProcessor(log, _subscription)
-                    .RegisterScreens(log)
-                    .RegisterServices(log)
+                    .AddAndRegisterPaymentProcessors(assembly, _subscription)
+                    .AddAndRegisterChequeTaskProcessor(assembly, _subscription)
+                    .RegisterScreens(assembly)
+                    .RegisterServices(assembly)
                     .AddPluginConfigurations(_frontPlugin)
                     .Build()
                     .SetContainerToLocator(Sdk.Wpf.PluginContext.SetContainer)
