@@ -57,17 +57,15 @@ namespace Plugin.App.EventHandlers
 			_orderTestingScriptService = orderTestingScriptService;
 			_logger = logger;
 			// Events other than Created are filtered out, so the script runs once per new order
-			// and not on every change.
-			var subscription = new CompositeDisposable
+			// and not on every change. Disposing the handler ends the subscription, and after that
+			// no new order starts the script.
+			_subscription = new CompositeDisposable
 			{
 				_notificationService.OrderChanged
 					.Where(item => item.EventType == Resto.Front.Api.Data.Common.EntityEventType.Created)
 					.Select(item => item.Entity)
 					.Subscribe(OnOrderCreated)
 			};
-			// Disposing the handler ends the subscription, and after that no new order starts the
-			// script.
-			_subscription = subscription;
 		}
 
 		#endregion
