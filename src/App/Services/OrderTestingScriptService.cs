@@ -117,8 +117,7 @@ namespace Plugin.App.Services
             else
             {
                 _logger.Information(
-                    "Заказ зала {Number}:{Id}. Тестовый сценарий не обнаружен для команды: {Com" +
-                    "mand}",
+                    "Заказ зала {Number}:{Id}. Тестовый сценарий не обнаружен для команды: {Command}",
                     order.Number,
                     order.Id,
                     commentTrimToLower);
